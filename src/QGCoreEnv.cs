@@ -1,0 +1,24 @@
+namespace QGMiniGameCore
+{
+    public class QGCoreEnv
+	{
+        /// <summary>
+        /// A plain static field, so other code can change it at run time.
+        /// </summary>
+        public static int SDK_VERSION = 21;
+		/// <summary>
+		/// All version flags start false and are only true where other code sets them.
+		/// </summary>
+		public static bool QG_UNITY_2019_1_OR_NEWER = false;
+		public static bool QG_UNITY_2020_1_OR_NEWER = false;
+		public static bool QG_UNITY_2021_1_OR_NEWER = false;
+		public static bool QG_UNITY_2021_2_OR_NEWER = false;
+		public static bool QG_UNITY_2021_3_OR_NEWER = false;
+		public static bool QG_TUANJIE_2022_3_OR_NEWER = false;
+		public static bool QG_UNITY_2021 = false;
+		public static bool QG_UNITY_2022 = false;
+		public static bool QG_UNITY_2020_3_OR_NEWER = false;
+		public static bool QG_UNITY_2019 = false;
+	}
+
+}

@@ -71,12 +71,19 @@ namespace QGMiniGameCore
                 process.Start();
                 process.BeginOutputReadLine();
                 process.BeginErrorReadLine();
-                using (StreamWriter standardInput = process.StandardInput)
+                try
                 {
-                    if (standardInput.BaseStream.CanWrite)
+                    using (StreamWriter standardInput = process.StandardInput)
                     {
-                        standardInput.WriteLine("y");
+                        if (standardInput.BaseStream.CanWrite)
+                        {
+                            standardInput.WriteLine("y");
+                        }
                     }
+                }
+                catch (IOException)
+                {
+                    // The command ended before it read its input (its pipe is broken); its exit is still reported below.
                 }
                 await Task.Run(delegate
                 {

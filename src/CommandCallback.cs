@@ -1,0 +1,4 @@
+namespace QGMiniGameCore
+{
+    public delegate void CommandCallback(ProgressInfo progressInfo, string result);
+}

@@ -1,0 +1,13 @@
+namespace QGMiniGameCore
+{
+    public enum ProgressInfo
+    {
+        start,
+        prepare,
+        install,
+        build,
+        RunBuildEnd,
+        server,
+        RunServerEnd
+    }
+}

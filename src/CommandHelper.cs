@@ -68,7 +68,6 @@ namespace QGMiniGameCore
                         logPrint(2, e.Data);
                     }
                 };
-                process.Start();
                 process.BeginOutputReadLine();
                 process.BeginErrorReadLine();
                 try

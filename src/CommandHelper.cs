@@ -38,7 +38,7 @@ namespace QGMiniGameCore
                     if (sProcess != null)
                     {
                         QGLog.Log("sProcess  kill");
-                        sProcess.Kill();
+                        sProcess.Kill(true);
                         sProcess.Close();
                     }
                 }
@@ -58,14 +58,14 @@ namespace QGMiniGameCore
                 {
                     if (!string.IsNullOrEmpty(e.Data) && logPrint != null)
                     {
-                        logPrint(0, e.Data);
+                        lock (logPrint) { logPrint(0, e.Data); }
                     }
                 };
                 process.ErrorDataReceived += delegate(object sender, DataReceivedEventArgs e)
                 {
                     if (!string.IsNullOrEmpty(e.Data) && logPrint != null)
                     {
-                        logPrint(2, e.Data);
+                        lock (logPrint) { logPrint(2, e.Data); }
                     }
                 };
                 process.BeginOutputReadLine();
@@ -107,6 +107,9 @@ namespace QGMiniGameCore
             string[] result = new string[2];
             using (Process process = CreateCmdProcess(args, workingDir))
             {
+                // Both pipes are read while the command runs, so a full pipe cannot stall it.
+                Task<string> output = process.StandardOutput.ReadToEndAsync();
+                Task<string> error = process.StandardError.ReadToEndAsync();
                 for(int i = 0; i < timeout; i++)
                 {
                     if (process.HasExited)
@@ -115,8 +118,9 @@ namespace QGMiniGameCore
                     }
                     System.Threading.Thread.Sleep(1000);
                 }
-                result[0] = process.StandardOutput.ReadToEnd();
-                result[1] = process.StandardError.ReadToEnd();
+                bool hasExited = process.HasExited;
+                result[0] = hasExited ? output.Result : "";
+                result[1] = hasExited ? error.Result : "";
                 if (!process.HasExited)
                 {
                     process.CloseMainWindow();

@@ -94,7 +94,7 @@ namespace QGMiniGameCore
         }
 
 
-        public void PackageRpk(bool isReleaseSign)
+        public async void PackageRpk(bool isReleaseSign)
         {
             
             progressBarHelper.UpdateProgressBar(ProgressInfo.start);
@@ -106,7 +106,7 @@ namespace QGMiniGameCore
                 hasBuildRpkEnd = false;
                 
                 progressBarHelper.UpdateProgressBar(ProgressInfo.install);
-                commandHelper.RunCmdAsync(isReleaseSign ? "qg release" : "qg build", workDir, PackageRpkCallback);
+                await commandHelper.RunCmdAsync(isReleaseSign ? "qg release" : "qg build", workDir, PackageRpkCallback);
                 
             }
             catch (Exception ex)
@@ -171,7 +171,8 @@ namespace QGMiniGameCore
             
             try
             {
-                commandHelper.RunCmdAsync("qg server", workDir, RunServerCallback, true);
+                // Wait(0) throws only if the command could not start: a server that the next RunServer kills ends its task in an error that is no failure.
+                commandHelper.RunCmdAsync("qg server", workDir, RunServerCallback, true).Wait(0);
             }
             catch (Exception ex)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
@@ -21,6 +22,12 @@ namespace QGMiniGameCore.Tests
         public void RunCmdReturnsOutputAndErrors()
         {
             Assert.Equal(new[] { "out\n", "err\n" }, new CommandHelper().RunCmd("echo out; echo err 1>&2"));
+
+            // Output beyond the pipe's buffer does not stall the command, and the timeout holds.
+            Stopwatch watch = Stopwatch.StartNew();
+            Assert.Equal(100000, new CommandHelper().RunCmd("head -c 100000 /dev/zero | tr '\\0' x", "", 20)[0].Length);
+            Assert.Equal(new[] { "", "" }, new CommandHelper().RunCmd("echo started; sleep 20", "", 1));
+            Assert.InRange(watch.Elapsed.TotalSeconds, 0, 10);
         }
 
         [Fact]

@@ -23,6 +23,15 @@ namespace QGMiniGameCore.Tests
             Environment.SetEnvironmentVariable("PATH", dir == null ? BasePath : dir + ":" + BasePath);
         }
 
+        // Puts a qg that runs script first on PATH.
+        public static void UseFakeQG(string script)
+        {
+            string bin = GameFolder();
+            File.WriteAllText(Path.Combine(bin, "qg"), script);
+            File.SetUnixFileMode(Path.Combine(bin, "qg"), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            UseQG(bin);
+        }
+
         public static string GameFolder(params string[] files)
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "game");

@@ -45,6 +45,10 @@ namespace QGMiniGameCore.Tests
             Assert.Matches(@"^http://127\.0\.0\.1:\d+$", url);
             Assert.True(CommandHelper.IsHttpUrlReachableSync(url));
             Assert.Equal("index.html", await new HttpClient().GetStringAsync(url + "/index.html"));
+
+            string console = Editor.Run(() => Helper.RunServer(game + "/missing"), "[progress cleared]");
+            Assert.Contains("Error: Error: ", console);
+            Assert.DoesNotContain("QGSettingsHelper server", console);
         }
 
         [Fact]
@@ -56,6 +60,10 @@ namespace QGMiniGameCore.Tests
             Assert.Contains(">>ERROR>> qg: nothing to pack", console);
             Assert.DoesNotContain("QGSettingsHelper rpk", console);
 
+            console = Editor.Run(() => Helper.BuildRpk(Editor.GameFolder() + "/missing"), "[progress cleared]");
+            Assert.Contains("Error: Error: ", console);
+            Assert.Contains("[progress cleared]", console);
+
             Editor.UseQG(null);
             console = Editor.Run(() => Helper.BuildRpk(Editor.GameFolder("index.html")), "[progress cleared]");
             Assert.Matches("Error: >>>.*qg: .*not found", console);
@@ -66,10 +74,7 @@ namespace QGMiniGameCore.Tests
         [Fact]
         public void WebpackDeprecationIsNotReportedAndNoDistIsAFailure()
         {
-            string bin = Editor.GameFolder();
-            File.WriteAllText(Path.Combine(bin, "qg"), "#!/bin/sh\necho '(node:1) [DEP_WEBPACK_COMPILATION_ASSETS] DeprecationWarning: Compilation.assets will be frozen' >&2\necho qg build\n");
-            File.SetUnixFileMode(Path.Combine(bin, "qg"), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
-            Editor.UseQG(bin);
+            Editor.UseFakeQG("#!/bin/sh\necho '(node:1) [DEP_WEBPACK_COMPILATION_ASSETS] DeprecationWarning: Compilation.assets will be frozen' >&2\necho qg build\n");
             string console = Editor.Run(() => Helper.BuildRpk(Editor.GameFolder("index.html")), "[progress cleared]");
 
             Assert.Equal(new[] { "Error: >>>打包失败，rpk未成功生成" }, Regex.Matches(console, "^Error: .*$", RegexOptions.Multiline).Select(match => match.Value));
@@ -78,6 +83,14 @@ namespace QGMiniGameCore.Tests
         [Fact]
         public void SecondRunServerKillsTheFirst()
         {
+            // A qg whose server runs in a child process: the kill takes the child too.
+            Editor.UseFakeQG("#!/bin/sh\n(sleep 2; touch outlived) &\necho '地址：http://127.0.0.1:1'\nwait\n");
+            string firstGame = Editor.GameFolder();
+            Editor.Run(() => Helper.RunServer(firstGame), "server: http");
+            Editor.Run(() => Helper.RunServer(Editor.GameFolder()), "server: http");
+            Thread.Sleep(3000);
+            Assert.False(File.Exists(Path.Combine(firstGame, "outlived")));
+
             Editor.UseQG(Editor.QGStub);
             string game = Editor.GameFolder("index.html");
             string first = Editor.ServerUrl(Editor.Run(() => Helper.RunServer(game), "server: http"));

@@ -149,14 +149,14 @@ namespace QGMiniGameCore
                 }
                 else if (log.Contains("地址"))
                 {
-                    string o = GetUrlFromLog(log);
-                    if (!string.IsNullOrEmpty(o))
+                    string url = GetUrlFromLog(log);
+                    if (!string.IsNullOrEmpty(url))
                     {
                         commandLog = "";
-                        QGLog.Log($"QGCommand update qrUrl {o}");
+                        QGLog.Log($"QGCommand update qrUrl {url}");
                         if (commandCallback != null)
                         {
-                            commandCallback(ProgressInfo.RunServerEnd, o);
+                            commandCallback(ProgressInfo.RunServerEnd, url);
                         }
                         progressBarHelper.UpdateProgressBar(ProgressInfo.RunServerEnd);
 

@@ -48,7 +48,7 @@ namespace QGMiniGameCore
                 }
                 
             }
-            using (Process process = CommandHelper.CreateCmdProcess(args, workingDir))
+            using (Process process = CreateCmdProcess(args, workingDir))
             {
                 if (isKill)
                 {
@@ -154,7 +154,7 @@ namespace QGMiniGameCore
                     string path = process.StandardOutput.ReadLine()?.Trim() ?? string.Empty;
                     process.WaitForExit();
 
-                    return path.Trim() ?? string.Empty;
+                    return path;
                 }
                 
             }

@@ -4,7 +4,6 @@ namespace QGMiniGameCore
 #if UNITY_EDITOR
     using UnityEditor;
 #endif
-    using System.Runtime.CompilerServices;
 
     public class ProgressBarHelper
     {
